@@ -156,11 +156,11 @@ namespace PhotoManip
        manipImg = BgTask.resizeByDim(srcImg, CurrentProps.ManipD, CurrentProps.DimManip);
        thmbImg = BgTask.resizeByDim(srcImg, CurrentProps.ThmbD, CurrentProps.DimThmb);
        // Create the file names.
-       s1 = CurrentProps.CurDir + "\\"
-        + CurrentProps.ManipDir + "\\"
+       s1 = CurrentProps.CurDir + Path.DirectorySeparatorChar
+        + CurrentProps.ManipDir + Path.DirectorySeparatorChar
         + CurrentProps.ManipDir + "_" + fi.Name;
-       s2 = CurrentProps.CurDir + "\\"
-        + CurrentProps.ThmbDir + "\\"
+       s2 = CurrentProps.CurDir + Path.DirectorySeparatorChar
+        + CurrentProps.ThmbDir + Path.DirectorySeparatorChar
         + CurrentProps.ThmbDir + "_" + fi.Name;
        // Save the new images.
        saveJpeg(s1, manipImg, 85);
@@ -604,16 +604,16 @@ namespace PhotoManip
     string thmbDir = tbThmbFolder.Text.Trim();
 
     // if the entered directory does not exist, create it.
-    if(!Directory.Exists(curDir + "\\" + manipDir))
+    if(!Directory.Exists(curDir + Path.DirectorySeparatorChar + manipDir))
     {
      // The worker saves into these folders but never creates them.
-     Directory.CreateDirectory(curDir + "\\" + manipDir);
+     Directory.CreateDirectory(curDir + Path.DirectorySeparatorChar + manipDir);
     }
 
     // if the entered directory does not exist, create it.
-    if(!Directory.Exists(curDir + "\\" + thmbDir))
+    if(!Directory.Exists(curDir + Path.DirectorySeparatorChar + thmbDir))
     {
-     Directory.CreateDirectory(curDir + "\\" + thmbDir);
+     Directory.CreateDirectory(curDir + Path.DirectorySeparatorChar + thmbDir);
     }
 
     lStatus.Visible = true;
