@@ -675,6 +675,7 @@ namespace PhotoManip
      if (MessageBox.Show("Abandon current task and quit?", "", MessageBoxButtons.YesNo) == DialogResult.Yes)
      {
       this.dieNow = true;
+      this.myTimer.Enabled = true;
       if(this.bg != null)
       {
        this.bg.Kill();
