@@ -150,26 +150,38 @@ namespace PhotoManip
        if(dieNow)
         break;
        info = "Processing " + fi.Name + " ...";
-       // Open the image for processing.
-       srcImg = Image.FromFile(fi.FullName);
-       // Build the new image(s) based on the dimensions selected.
-       manipImg = BgTask.resizeByDim(srcImg, CurrentProps.ManipD, CurrentProps.DimManip);
-       thmbImg = BgTask.resizeByDim(srcImg, CurrentProps.ThmbD, CurrentProps.DimThmb);
-       // Create the file names.
-       s1 = CurrentProps.CurDir + Path.DirectorySeparatorChar
-        + CurrentProps.ManipDir + Path.DirectorySeparatorChar
-        + CurrentProps.ManipDir + "_" + fi.Name;
-       s2 = CurrentProps.CurDir + Path.DirectorySeparatorChar
-        + CurrentProps.ThmbDir + Path.DirectorySeparatorChar
-        + CurrentProps.ThmbDir + "_" + fi.Name;
-       // Save the new images.
-       saveJpeg(s1, manipImg, 85);
-       saveJpeg(s2, thmbImg, 85);
-       // Clean-up.
-       srcImg.Dispose();
-       // resizeByDim can return srcImg itself, so these may dispose the same object again.
-       manipImg.Dispose();
-       thmbImg.Dispose();
+       srcImg = null;
+       try
+       {
+        // Open the image for processing.
+        srcImg = Image.FromFile(fi.FullName);
+        // Build the new image(s) based on the dimensions selected.
+        manipImg = BgTask.resizeByDim(srcImg, CurrentProps.ManipD, CurrentProps.DimManip);
+        thmbImg = BgTask.resizeByDim(srcImg, CurrentProps.ThmbD, CurrentProps.DimThmb);
+        // Create the file names.
+        s1 = CurrentProps.CurDir + Path.DirectorySeparatorChar
+         + CurrentProps.ManipDir + Path.DirectorySeparatorChar
+         + CurrentProps.ManipDir + "_" + fi.Name;
+        s2 = CurrentProps.CurDir + Path.DirectorySeparatorChar
+         + CurrentProps.ThmbDir + Path.DirectorySeparatorChar
+         + CurrentProps.ThmbDir + "_" + fi.Name;
+        // Save the new images.
+        saveJpeg(s1, manipImg, 85);
+        saveJpeg(s2, thmbImg, 85);
+        // Clean-up.
+        srcImg.Dispose();
+        // resizeByDim can return srcImg itself, so these may dispose the same object again.
+        manipImg.Dispose();
+        thmbImg.Dispose();
+       }
+       catch(Exception E)
+       {
+        // A file that fails to open, resize or save is skipped, and its source is released so
+        // the file is not left locked. The rest of the folder and later runs go on.
+        Console.WriteLine("PhotoManip DEBUG: {0} {1}", E.Message, E.StackTrace);
+        if(srcImg != null)
+         srcImg.Dispose();
+       }
       }
       isFinished = true;
       // CurrentProps goes null before GoButton is reset, so Kill treats the worker as idle from
@@ -180,7 +192,8 @@ namespace PhotoManip
     }
     catch(Exception E)
     {
-     // Any failure ends the loop. isFinished is still set so the timer releases the form.
+     // A failure outside the work on one file ends the loop. isFinished is still set so the timer
+     // releases the form.
      Console.WriteLine("PhotoManip DEBUG: {0} {1}", E.Message, E.StackTrace);
      GoButton.Reset();
      isFinished = true;

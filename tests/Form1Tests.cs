@@ -21,6 +21,21 @@ namespace PhotoManip.Tests
      return img.Size;
    }
 
+   // Clicks Start and waits until the run is over and the window takes input again.
+   private static void PressStart(Form form)
+   {
+    GroupBox box = Find<GroupBox>(form, "groupBox_All");
+    Find<Button>(form, "bGo").PerformClick();
+    Assert.False(box.Enabled);
+    DateTime end = DateTime.Now.AddSeconds(30);
+    while(!box.Enabled && DateTime.Now < end)
+    {
+     Application.DoEvents();
+     Thread.Sleep(20);
+    }
+    Assert.True(box.Enabled);
+   }
+
    [Fact]
    public void WindowOpensAndClosesWithItsWorker()
    {
@@ -43,6 +58,7 @@ namespace PhotoManip.Tests
     using(Bitmap small = new Bitmap(60, 40))
      small.Save(Path.Combine(dir, "small.jpg"), ImageFormat.Jpeg);
     File.WriteAllText(Path.Combine(dir, "notes.txt"), "left alone");
+    File.WriteAllText(Path.Combine(dir, "bad.jpg"), "not a picture");
 
     Form1 form = new Form1();
     form.Show();
@@ -51,20 +67,9 @@ namespace PhotoManip.Tests
     Find<TextBox>(form, "tbThmbDim").Text = "100";
     Find<ComboBox>(form, "cbManipDim").SelectedIndex = (int)ImageDimension.height;
     Find<ComboBox>(form, "cbThmbDim").SelectedIndex = (int)ImageDimension.width;
-    Button go = Find<Button>(form, "bGo");
-    go.Visible = true;
-    go.PerformClick();
-    GroupBox box = Find<GroupBox>(form, "groupBox_All");
-    Assert.False(box.Enabled);
-    DateTime end = DateTime.Now.AddSeconds(30);
-    while(!box.Enabled && DateTime.Now < end)
-    {
-     Application.DoEvents();
-     Thread.Sleep(20);
-    }
-    form.Close();
+    Find<Button>(form, "bGo").Visible = true;
+    PressStart(form);
 
-    Assert.True(box.Enabled);
     Assert.Equal(new Size(75, 150), SizeOf(Path.Combine(dir, "manip", "manip_big.jpg")));
     Assert.Equal(new Size(100, 200), SizeOf(Path.Combine(dir, "thmb", "thmb_big.jpg")));
     // Already within both targets: kept at its own size.
@@ -72,8 +77,14 @@ namespace PhotoManip.Tests
     Assert.Equal(new Size(60, 40), SizeOf(Path.Combine(dir, "thmb", "thmb_small.jpg")));
     Assert.Equal(2, Directory.GetFiles(Path.Combine(dir, "manip")).Length);
     Assert.Equal(2, Directory.GetFiles(Path.Combine(dir, "thmb")).Length);
-    Assert.Equal(5, Directory.GetFileSystemEntries(dir).Length);
+    Assert.Equal(6, Directory.GetFileSystemEntries(dir).Length);
     Assert.Equal("left alone", File.ReadAllText(Path.Combine(dir, "notes.txt")));
+
+    // The damaged file did not stop the worker: a second Start still writes the copies.
+    Directory.Delete(Path.Combine(dir, "manip"), true);
+    PressStart(form);
+    form.Close();
+    Assert.True(File.Exists(Path.Combine(dir, "manip", "manip_big.jpg")));
     Directory.Delete(dir, true);
    }
   }
