@@ -184,10 +184,10 @@ namespace PhotoManip
        }
       }
       isFinished = true;
-      // CurrentProps goes null before GoButton is reset, so Kill treats the worker as idle from
-      // here on.
-      CurrentProps = null;
+      // GoButton is reset before CurrentProps goes null, so a Kill that finds the worker idle sets
+      // it after the reset, and the next WaitOne returns.
       GoButton.Reset();
+      CurrentProps = null;
      }
     }
     catch(Exception E)
