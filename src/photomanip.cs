@@ -237,7 +237,7 @@ namespace PhotoManip
     int srcHeight = imgToResize.Height;
 
     // Anything other than height is handled as width.
-    if(((ImageDimension)(ImageDimension.height)).ToString().Equals(((ImageDimension)dimension).ToString()))
+    if(dimension == ImageDimension.height)
     {
      // THIS CUZ I AM LAZY !
      if(destDim >= srcHeight)
