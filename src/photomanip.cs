@@ -142,7 +142,7 @@ namespace PhotoManip
       // again.
       FileInfo[] fiA = di.GetFiles("*.jpg");
       Image srcImg, manipImg, thmbImg;
-      string s1, s2;
+      string manipPath, thmbPath;
 
       // for each file info in the directory....
       foreach(FileInfo fi in fiA)
@@ -159,15 +159,15 @@ namespace PhotoManip
         manipImg = BgTask.resizeByDim(srcImg, CurrentProps.ManipD, CurrentProps.DimManip);
         thmbImg = BgTask.resizeByDim(srcImg, CurrentProps.ThmbD, CurrentProps.DimThmb);
         // Create the file names.
-        s1 = CurrentProps.CurDir + Path.DirectorySeparatorChar
+        manipPath = CurrentProps.CurDir + Path.DirectorySeparatorChar
          + CurrentProps.ManipDir + Path.DirectorySeparatorChar
          + CurrentProps.ManipDir + "_" + fi.Name;
-        s2 = CurrentProps.CurDir + Path.DirectorySeparatorChar
+        thmbPath = CurrentProps.CurDir + Path.DirectorySeparatorChar
          + CurrentProps.ThmbDir + Path.DirectorySeparatorChar
          + CurrentProps.ThmbDir + "_" + fi.Name;
         // Save the new images.
-        saveJpeg(s1, manipImg, 85);
-        saveJpeg(s2, thmbImg, 85);
+        saveJpeg(manipPath, manipImg, 85);
+        saveJpeg(thmbPath, thmbImg, 85);
         // Clean-up.
         srcImg.Dispose();
         // resizeByDim can return srcImg itself, so these may dispose the same object again.
