@@ -655,11 +655,10 @@ namespace PhotoManip
 
      cbManipDim.Visible = true;
      cbThmbDim.Visible = true;
-     // Index 0 is height.
      if(cbManipDim.SelectedIndex == -1)
-      this.cbManipDim.SelectedIndex = 0;
+      this.cbManipDim.SelectedIndex = (int)ImageDimension.height;
      if(cbThmbDim.SelectedIndex == -1)
-      this.cbThmbDim.SelectedIndex = 0;
+      this.cbThmbDim.SelectedIndex = (int)ImageDimension.height;
 
      tbManipFolder.Focus();
      this.AcceptButton = bGo;
